@@ -197,6 +197,7 @@ public class PlayerInteraction : MonoBehaviour
             }
 
             _simTrigger.Stop();
+            _inventory.view.SetVisible(!_simTrigger.isSimulating);
         }
     }
 

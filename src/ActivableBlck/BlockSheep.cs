@@ -74,15 +74,16 @@ namespace ActivableBlck
 
         private IEnumerator MoveForward()
         {
-            // Loops until the sheep object is deactivated. Each tick adds Speed as a velocity
-            // change along forward, for example 20 times per second when MovementTick is 0.05.
+            // Loops until the sheep object is deactivated. Each tick adds along forward the
+            // velocity change that brings the speed back to Speed, for example 20 times per second
+            // when MovementTick is 0.05.
             while (gameObject.activeSelf)
             {
                 yield return _waitForMovement;
 
                 float speedChange = Speed - _rb.velocity.magnitude;
 
-                _rb.AddForce(gameObject.transform.forward * Speed, ForceMode.VelocityChange);
+                _rb.AddForce(gameObject.transform.forward * speedChange, ForceMode.VelocityChange);
             }
         }
 

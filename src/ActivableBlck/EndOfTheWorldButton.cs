@@ -48,8 +48,8 @@ namespace ActivableBlck
             bgm_AudioSource.clip = FinalMusic;
             bgm_AudioSource.Play();
 
-            // After a 1 s wait, the shooter fires every emitter every 0.8 to 1 s and never ends on
-            // its own.
+            // After a 1 s wait, the shooter fires every emitter every 0.8 to 1 s until Stop ends
+            // the run.
             StartCoroutine(ConfettiShooter());
         }
 
@@ -74,7 +74,7 @@ namespace ActivableBlck
         IEnumerator ConfettiShooter()
         {
             yield return new WaitForSeconds(1.0f);
-            while (true)
+            while (_IsPlaying)
             {
                 shootConfetti();
                 yield return new WaitForSeconds(Random.Range(0.8f, 1f));
