@@ -33,7 +33,7 @@ public static class GameScene
         piston.AddComponent<BoxCollider>().isTrigger = true;
         piston.AddComponent<AudioSource>();
         Child("PistonHead", piston).AddComponent<Animation>();
-        piston.AddComponent<Piston>()._bounceSound = Clip("_bounceSound");
+        Clips(piston.AddComponent<Piston>(), "_bounceSound");
 
         for (int i = 0; i < 2; i++)
         {
@@ -47,7 +47,7 @@ public static class GameScene
         ball.AddComponent<Rigidbody>();
         ball.AddComponent<SphereCollider>();
         ball.AddComponent<AudioSource>();
-        Set(ball.AddComponent<HitSoundDetector>(), "_hitSound", Clip("_hitSound"));
+        Clips(ball.AddComponent<HitSoundDetector>(), "_hitSound");
 
         GameObject sheep = Prefab("Sheep");
         sheep.AddComponent<Rigidbody>().isKinematic = true;
@@ -59,8 +59,8 @@ public static class GameScene
         GameObject explosion = Engine.Template("Explosion");
         explosion.AddComponent<ParticleSystem>();
         BlockSheep blockSheep = sheep.AddComponent<BlockSheep>();
-        blockSheep.Activated = new AudioClip[] { Clip("Activated") };
-        blockSheep.SheepBoom = Clip("SheepBoom");
+        blockSheep.Activated = new AudioClip[] { new AudioClip { name = "Activated" } };
+        Clips(blockSheep, "SheepBoom");
         blockSheep.Explosion_ParticleEffect = explosion;
 
         GameObject tunnel = Prefab("Tunnel");
@@ -77,7 +77,7 @@ public static class GameScene
         GameObject button = Prefab("EndOfTheWorldButton");
         button.AddComponent<SphereCollider>().isTrigger = true;
         button.AddComponent<AudioSource>();
-        button.AddComponent<EndOfTheWorldButton>().FinalMusic = Clip("FinalMusic");
+        Clips(button.AddComponent<EndOfTheWorldButton>(), "FinalMusic");
 
         GameObject view = new GameObject("InventoryView");
         view.transform.position = new Vector3(0, -100, 0);
@@ -94,8 +94,7 @@ public static class GameScene
         player.AddComponent<MouseLock>();
         Inventory inventory = player.AddComponent<Inventory>();
         inventory.view = inventoryView;
-        inventory.nextSound = Clip("nextSound");
-        inventory.prevSound = Clip("prevSound");
+        Clips(inventory, "nextSound", "prevSound");
         inventory.inventory = new InventorySlot[]
         {
             new InventorySlot { prefab = ball },
@@ -104,13 +103,8 @@ public static class GameScene
             new InventorySlot { prefab = windMill },
             new InventorySlot { prefab = button }
         };
-        SimulationTrigger simulationTrigger = player.AddComponent<SimulationTrigger>();
-        simulationTrigger.playSound = Clip("playSound");
-        simulationTrigger.stopSound = Clip("stopSound");
-        PlayerInteraction interaction = player.AddComponent<PlayerInteraction>();
-        Set(interaction, "placeSound", Clip("placeSound"));
-        Set(interaction, "removeSound", Clip("removeSound"));
-        Set(interaction, "rotateSound", Clip("rotateSound"));
+        Clips(player.AddComponent<SimulationTrigger>(), "playSound", "stopSound");
+        Clips(player.AddComponent<PlayerInteraction>(), "placeSound", "removeSound", "rotateSound");
         player.SetActive(true);
         return player;
     }
@@ -129,14 +123,13 @@ public static class GameScene
         return child;
     }
 
-    static AudioClip Clip(string name)
+    /// <summary>Fills each clip field, public or serialized, with an empty clip of its name.</summary>
+    static void Clips(object script, params string[] fields)
     {
-        return new AudioClip { name = name };
-    }
-
-    /// <summary>Fills a private serialized field, as a scene file does.</summary>
-    static void Set(object script, string field, object value)
-    {
-        script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(script, value);
+        foreach (string field in fields)
+        {
+            script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .SetValue(script, new AudioClip { name = field });
+        }
     }
 }

@@ -36,10 +36,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) => !(a == b);
-
-        public override bool Equals(object other) => ReferenceEquals(this, other);
-
-        public override int GetHashCode() => base.GetHashCode();
     }
 
     public class GameObject : Object
@@ -199,15 +195,9 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => _children[index];
 
-        public void Rotate(Vector3 eulers)
-        {
-            localRotation = _localRotation * Quaternion.Euler(eulers.x, eulers.y, eulers.z);
-        }
+        public void Rotate(Vector3 eulers) => localRotation = _localRotation * Quaternion.Euler(eulers.x, eulers.y, eulers.z);
 
-        public void Rotate(Vector3 axis, float angle)
-        {
-            localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
-        }
+        public void Rotate(Vector3 axis, float angle) => localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
 
         public IEnumerator GetEnumerator() => _children.ToList().GetEnumerator();
     }
@@ -217,10 +207,7 @@ namespace UnityEngine
         internal bool _awake;
         internal bool _started;
 
-        public void StartCoroutine(IEnumerator routine)
-        {
-            Engine.Resume(this, routine);
-        }
+        public void StartCoroutine(IEnumerator routine) => Engine.Resume(this, routine);
 
         public void Invoke(string methodName, float time)
         {
@@ -311,22 +298,14 @@ namespace UnityEngine
             {
                 Send(script, "Update");
             }
-            foreach (Timer timer in Timers.ToList())
+            foreach (Timer timer in Timers.Where(t => t.Due <= Now + 1e-6 || t.Owner._destroyed).ToList())
             {
-                bool stopped = timer.Owner._destroyed || (timer.Routine != null && !timer.Owner.gameObject.activeInHierarchy);
-                if (stopped || timer.Due <= Now + 1e-6)
-                {
-                    Timers.Remove(timer);
-                }
-                if (stopped || timer.Due > Now + 1e-6)
-                {
-                    continue;
-                }
-                if (timer.Routine == null)
+                Timers.Remove(timer);
+                if (timer.Routine == null && !timer.Owner._destroyed)
                 {
                     Send(timer.Owner, timer.Method);
                 }
-                else
+                else if (timer.Routine != null && timer.Owner.gameObject.inScene && timer.Owner.gameObject.activeInHierarchy)
                 {
                     Resume(timer.Owner, timer.Routine);
                 }

@@ -69,15 +69,9 @@ namespace UnityEngine
 
         public bool isPlaying { get; private set; }
 
-        public void Play()
-        {
-            isPlaying = true;
-        }
+        public void Play() => isPlaying = true;
 
-        public void Stop()
-        {
-            isPlaying = false;
-        }
+        public void Stop() => isPlaying = false;
     }
 
     public class Animation : Component
@@ -85,10 +79,7 @@ namespace UnityEngine
         /// <summary>The last animation played, for the host to show.</summary>
         public string played { get; private set; }
 
-        public void Play(string animation)
-        {
-            played = animation;
-        }
+        public void Play(string animation) => played = animation;
     }
 
     public enum ParticleSystemStopBehavior
@@ -101,15 +92,9 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
 
-        public void Play()
-        {
-            isPlaying = true;
-        }
+        public void Play() => isPlaying = true;
 
-        public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
-        {
-            isPlaying = false;
-        }
+        public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting) => isPlaying = false;
     }
 
     public class Camera : Component

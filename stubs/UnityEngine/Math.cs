@@ -27,10 +27,7 @@ namespace UnityEngine
 
         public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
 
-        public void Normalize()
-        {
-            this = normalized;
-        }
+        public void Normalize() => this = normalized;
 
         internal static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 
@@ -91,12 +88,7 @@ namespace UnityEngine
         {
             get
             {
-                float m12 = 2 * (y * z - x * w);
-                if (Math.Abs(m12) > 0.9999f)
-                {
-                    float yaw = (float)Math.Atan2(-2 * (x * z - y * w), 1 - 2 * (y * y + z * z));
-                    return Wrap(new Vector3(-Math.Sign(m12) * 90, yaw * Mathf.Rad2Deg, 0));
-                }
+                float m12 = Mathf.Clamp(2 * (y * z - x * w), -1, 1);
                 return Wrap(new Vector3(
                     (float)Math.Asin(-m12) * Mathf.Rad2Deg,
                     (float)Math.Atan2(2 * (x * z + y * w), 1 - 2 * (x * x + y * y)) * Mathf.Rad2Deg,
@@ -216,9 +208,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message)
-        {
-            Console.WriteLine(message);
-        }
+        public static void Log(object message) => Console.WriteLine(message);
     }
 }
