@@ -61,9 +61,11 @@ namespace UnityEngine
 
         internal bool inScene => !_destroyed && (transform.parent is null ? !_template : transform.parent.gameObject.inScene);
 
+        /// <summary>Deactivating stops the coroutines below it; activating wakes the scripts.</summary>
         public void SetActive(bool value)
         {
             _active = value;
+            Engine.Timers.RemoveAll(t => t.Routine != null && !t.Owner.gameObject.activeInHierarchy);
             Engine.Wake(this);
         }
 
@@ -298,14 +300,15 @@ namespace UnityEngine
             {
                 Send(script, "Update");
             }
-            foreach (Timer timer in Timers.Where(t => t.Due <= Now + 1e-6 || t.Owner._destroyed).ToList())
+            Timers.RemoveAll(t => t.Owner._destroyed);
+            foreach (Timer timer in Timers.Where(t => t.Due <= Now + 1e-6).ToList())
             {
                 Timers.Remove(timer);
-                if (timer.Routine == null && !timer.Owner._destroyed)
+                if (timer.Routine == null)
                 {
                     Send(timer.Owner, timer.Method);
                 }
-                else if (timer.Routine != null && timer.Owner.gameObject.inScene && timer.Owner.gameObject.activeInHierarchy)
+                else
                 {
                     Resume(timer.Owner, timer.Routine);
                 }
