@@ -110,7 +110,7 @@ public static class Program
     static void Show()
     {
         Console.WriteLine("cursor " + Cursor.lockState);
-        List<GameObject> scene = Engine.Scene().ToList();
+        IEnumerable<GameObject> scene = Engine.Scene();
         for (int id = 0; id < Engine.Created.Count; id++)
         {
             GameObject go = Engine.Created[id];

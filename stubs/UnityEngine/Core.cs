@@ -61,6 +61,9 @@ namespace UnityEngine
 
         internal bool inScene => !_destroyed && (transform.parent is null ? !_template : transform.parent.gameObject.inScene);
 
+        /// <summary>Active and in the scene: what gets messages and what lookups find.</summary>
+        internal bool live => inScene && activeInHierarchy;
+
         /// <summary>Deactivating stops the coroutines below it; activating wakes the scripts.</summary>
         public void SetActive(bool value)
         {
@@ -278,7 +281,7 @@ namespace UnityEngine
         }
 
         /// <summary>The active objects in the scene.</summary>
-        public static IEnumerable<GameObject> Scene() => Created.Where(go => go.inScene && go.activeInHierarchy).ToList();
+        public static IEnumerable<GameObject> Scene() => Created.Where(go => go.live).ToList();
 
         /// <summary>Runs one frame: Start and Update, then due invokes and coroutines, then the bodies move.</summary>
         public static void Frame(float deltaTime, ICollection<KeyCode> held, ICollection<KeyCode> pressed, float mouseX = 0, float mouseY = 0, float scroll = 0)
@@ -296,7 +299,7 @@ namespace UnityEngine
                 script._started = true;
                 Send(script, "Start");
             }
-            foreach (MonoBehaviour script in scripts.Where(s => s.gameObject.inScene && s.gameObject.activeInHierarchy))
+            foreach (MonoBehaviour script in scripts.Where(s => s.gameObject.live))
             {
                 Send(script, "Update");
             }
@@ -368,7 +371,7 @@ namespace UnityEngine
         /// <summary>Calls Awake, once, on each script of an active scene object and its active children.</summary>
         internal static void Wake(GameObject go)
         {
-            if (!go.inScene || !go.activeInHierarchy)
+            if (!go.live)
             {
                 return;
             }
