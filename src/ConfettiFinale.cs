@@ -12,6 +12,7 @@ public class ConfettiFinale : MonoBehaviour
 
     public void StopAndClear()
     {
+        CancelInvoke();
         particles.Stop(withChildren: false, ParticleSystemStopBehavior.StopEmittingAndClear);
     }
 

@@ -35,7 +35,7 @@ public class FreeCamera : MonoBehaviour {
 
         // Yaw is read back from the current angle, while pitch is kept in a field so the clamp
         // works on a signed value rather than the 0 to 360 euler wrap.
-        _yaw = transform.localEulerAngles.y + mouseX * sensitivity;
+        _yaw = pivot.localEulerAngles.y + mouseX * sensitivity;
         _pitch += mouseY * sensitivity;
 
         _pitch = Mathf.Clamp(_pitch, minPitch, maxPitch);

@@ -82,6 +82,12 @@ public class PlayerInteraction : MonoBehaviour
 
             if (_pointedSlot != null)
             {
+                // The ghost follows the selection here too, for when the slot is left.
+                if (mouseWheelDow || mouseWheelUp)
+                {
+                    SetFreeBlock(_inventory.currentBlock.prefab);
+                }
+
                 if (_freeBlock != null)
                 {
                     // The ghost is hidden while a slot is pointed.

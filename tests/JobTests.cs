@@ -92,6 +92,8 @@ public class JobTests
         Run("Mouse1", "look 90 0");
         Assert.Null(slot.GetCurrentBlock());
         Assert.False(slot.highlight.activeSelf);
+        Run("look 0 -30");
+        Assert.True(Find("Sheep(Clone)", 2).activeSelf);
     }
 
     [Fact]
@@ -148,6 +150,10 @@ public class JobTests
         Run("Return");
         Assert.True(sheep.transform.GetChild(0).gameObject.activeSelf);
         Near(new Vector3(-2, 2, 6), sheep.transform.position);
+        string touch = Touch("Sheep(Clone)");
+        Run("Return", touch, touch, "Return", "Return", "wait 1");
+        Assert.True(sheep.transform.GetChild(0).gameObject.activeSelf);
+        Near(Vector3.zero, sheep.GetComponent<Rigidbody>().velocity);
     }
 
     [Fact]
@@ -210,8 +216,9 @@ public class JobTests
         Assert.Equal("FinalMusic", Playing(button));
         Assert.Null(Playing(_player));
         Assert.True(Fired(2));
-        Run("Return", "wait 0.7");
+        Run("Return");
         Assert.Null(Playing(button));
+        Run("Return");
         Assert.False(Fired(3));
     }
 

@@ -40,9 +40,11 @@ namespace ActivableBlck
         public override void Stop()
         {
             base.Stop();
-            // Reset the toggle so the next run starts with a walk, and show again the first child
-            // that Explode hid.
+            // Reset the toggle so the next run starts with a walk, end the walk and any pending
+            // explosion, and show again the first child that Explode hid.
             _activated = false;
+            StopAllCoroutines();
+            CancelInvoke();
             transform.GetChild(0).gameObject.SetActive(true);
         }
 
@@ -74,7 +76,7 @@ namespace ActivableBlck
 
         private IEnumerator MoveForward()
         {
-            // Loops until the sheep object is deactivated. Each tick adds along forward the
+            // Loops until Stop or deactivation. Each tick adds along forward the
             // velocity change that brings the speed back to Speed, for example 20 times per second
             // when MovementTick is 0.05.
             while (gameObject.activeSelf)

@@ -61,6 +61,7 @@ namespace ActivableBlck
         public override void Stop()
         {
             _IsPlaying = false;
+            StopAllCoroutines();
 
             // Clears confetti already in the air, so the next run starts with none.
             for (int i = 0; i < Emitters.Length; i++)

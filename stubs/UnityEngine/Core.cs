@@ -218,6 +218,10 @@ namespace UnityEngine
         {
             Engine.Timers.Add(new Engine.Timer { Owner = this, Method = methodName, Due = Engine.Now + time });
         }
+
+        public void StopAllCoroutines() => Engine.Timers.RemoveAll(t => t.Owner == this && t.Routine != null);
+
+        public void CancelInvoke() => Engine.Timers.RemoveAll(t => t.Owner == this && t.Routine == null);
     }
 
     public class WaitForSeconds
