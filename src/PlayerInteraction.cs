@@ -80,14 +80,15 @@ public class PlayerInteraction : MonoBehaviour
                 _inventory.PrevBlock();
             }
 
+            // The ghost follows the selection even while a slot is pointed, for when the slot is
+            // left.
+            if (mouseWheelDow || mouseWheelUp)
+            {
+                SetFreeBlock(_inventory.currentBlock.prefab);
+            }
+
             if (_pointedSlot != null)
             {
-                // The ghost follows the selection here too, for when the slot is left.
-                if (mouseWheelDow || mouseWheelUp)
-                {
-                    SetFreeBlock(_inventory.currentBlock.prefab);
-                }
-
                 if (_freeBlock != null)
                 {
                     // The ghost is hidden while a slot is pointed.
@@ -118,11 +119,6 @@ public class PlayerInteraction : MonoBehaviour
             }
             else
             {
-                if (mouseWheelDow || mouseWheelUp)
-                {
-                    SetFreeBlock(_inventory.currentBlock.prefab);
-                }
-
                 if (keypadPlusKey)
                 {
                     // The height above the hit point changes in steps of 0.25. It starts at 1 and

@@ -76,9 +76,9 @@ namespace ActivableBlck
 
         private IEnumerator MoveForward()
         {
-            // Loops until Stop or deactivation. Each tick adds along forward the
-            // velocity change that brings the speed back to Speed, for example 20 times per second
-            // when MovementTick is 0.05.
+            // Loops until Stop or deactivation. Each tick adds along forward the velocity change
+            // that brings the speed back to Speed, for example 20 times per second when
+            // MovementTick is 0.05.
             while (gameObject.activeSelf)
             {
                 yield return _waitForMovement;

@@ -75,7 +75,7 @@ namespace ActivableBlck
         IEnumerator ConfettiShooter()
         {
             yield return new WaitForSeconds(1.0f);
-            while (_IsPlaying)
+            while (true)
             {
                 shootConfetti();
                 yield return new WaitForSeconds(Random.Range(0.8f, 1f));
