@@ -58,7 +58,7 @@ public class PlayerInteraction : MonoBehaviour
 
         bool mouseWheelUp = Input.GetAxis("Mouse ScrollWheel") > 0;
         // Wheel down selects the next block and wheel up the previous one.
-        bool mouseWheelDow = Input.GetAxis("Mouse ScrollWheel") < 0;
+        bool mouseWheelDown = Input.GetAxis("Mouse ScrollWheel") < 0;
 
         bool keyRotateDown = Input.GetKeyDown(KeyCode.R);
 
@@ -70,7 +70,7 @@ public class PlayerInteraction : MonoBehaviour
 
         if (!_simTrigger.isSimulating)
         {
-            if (mouseWheelDow)
+            if (mouseWheelDown)
             {
                 _inventory.NextBlock();
             }
@@ -82,7 +82,7 @@ public class PlayerInteraction : MonoBehaviour
 
             // The ghost follows the selection even while a slot is pointed, for when the slot is
             // left.
-            if (mouseWheelDow || mouseWheelUp)
+            if (mouseWheelDown || mouseWheelUp)
             {
                 SetFreeBlock(_inventory.currentBlock.prefab);
             }
@@ -112,7 +112,7 @@ public class PlayerInteraction : MonoBehaviour
 
                 // Scrolling also replaces the slot's block with the new selection, which the
                 // inventory already switched to earlier in this frame.
-                if (mouseWheelDow || mouseWheelUp)
+                if (mouseWheelDown || mouseWheelUp)
                 {
                     _pointedSlot.SetBlock(_inventory.currentBlock.prefab);
                 }
@@ -132,19 +132,19 @@ public class PlayerInteraction : MonoBehaviour
 
                 _freeBlock.SetActive(true);
 
-                RaycastHit hitinfo1;
+                RaycastHit hitInfo;
                 // This ray tests every layer except Ignore Raycast. That is why the ghost lives on
                 // that layer: otherwise the ray would hit the ghost itself.
-                if (Physics.Raycast(new Ray(transform.position, transform.forward), out hitinfo1, REACH_DISTANCE))
+                if (Physics.Raycast(new Ray(transform.position, transform.forward), out hitInfo, REACH_DISTANCE))
                 {
-                    _freeBlock.transform.position = hitinfo1.point + new Vector3(0, _freeBlockOffsetY, 0);
+                    _freeBlock.transform.position = hitInfo.point + new Vector3(0, _freeBlockOffsetY, 0);
                     _freeBlock.SetActive(true);
 
                     if (mouseRightDown)
                     {
                         // Right click removes the whole tagged block found by walking up from the
                         // hit collider, not only the hit part.
-                        GameObject goToDestroy = Util.GetTagInParent(hitinfo1.collider.gameObject, "Blocks");
+                        GameObject goToDestroy = Util.GetTagInParent(hitInfo.collider.gameObject, "Blocks");
                         if (goToDestroy !=  null)
                         {
                             Object.Destroy(goToDestroy);
