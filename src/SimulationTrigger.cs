@@ -54,9 +54,9 @@ public class SimulationTrigger : MonoBehaviour
         // TogglePlay, is not started.
         var activableBlocks = GameObject.FindGameObjectsWithTag("Blocks");
 
-        foreach (var gameObject in activableBlocks)
+        foreach (var blockObject in activableBlocks)
         {
-            ActivableBlck.Block scriptBlock = gameObject.GetComponent<ActivableBlck.Block>();
+            ActivableBlck.Block scriptBlock = blockObject.GetComponent<ActivableBlck.Block>();
             if (scriptBlock != null && scriptBlock.gameObject.activeSelf)
             {
                 scriptBlock.Play();
@@ -82,9 +82,9 @@ public class SimulationTrigger : MonoBehaviour
 
         var activableBlocks = GameObject.FindGameObjectsWithTag("Blocks");
 
-        foreach (var gameObject in activableBlocks)
+        foreach (var blockObject in activableBlocks)
         {
-            ActivableBlck.Block scriptBlock = gameObject.GetComponent<ActivableBlck.Block>();
+            ActivableBlck.Block scriptBlock = blockObject.GetComponent<ActivableBlck.Block>();
             if (scriptBlock != null && scriptBlock.gameObject.activeSelf)
             {
                 scriptBlock.Stop();
