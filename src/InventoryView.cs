@@ -82,8 +82,8 @@ public class InventoryView : MonoBehaviour
         _currentObject.transform.Rotate(Vector3.up, deltaT * 360);
     }
 
-    internal void SetVisible(bool v)
+    internal void SetVisible(bool visible)
     {
-        gameObject.SetActive(v);
+        gameObject.SetActive(visible);
     }
 }
